@@ -1,0 +1,139 @@
+using System;
+using System.Linq;
+using Cyvidex.Text.Segmentation;
+
+namespace Cyvidex.Text
+{
+  public class Concordance
+  {
+    private String documentUri;
+
+    public String DocumentUri
+    {
+      get { return documentUri; }
+      set { documentUri = value; }
+    }
+    private int index;
+
+    public int Index
+    {
+      get { return index; }
+      set { index = value; }
+    }
+    private int length;
+
+    public int Length
+    {
+      get { return length; }
+      set { length = value; }
+    }
+    private String text;
+
+    public String Text
+    {
+      get { return text; }
+      set { text = value; }
+    }
+
+    public override string ToString()
+    {
+      return Text;
+    }
+    private Segment matchSegment;
+
+    public Segment MatchSegment
+    {
+      get { return matchSegment; }
+      set { matchSegment = value; }
+    }
+
+    public String MatchString
+    {
+      // The match is the segment just after the left context, so its array position equals
+      // Span.LeftWidth.
+      get { return segments[span.LeftWidth].ToString(this.text); }
+    }
+
+    private Span span;
+
+    public Span Span
+    {
+      get { return span; }
+      set { span = value; }
+    }
+
+    public bool IsSegmented
+    {
+      get { return segments != null; }
+    }
+
+    private Segment[] segments;
+
+    public Segment[] Segments
+    {
+      get { return segments; }
+      set { segments = value; }
+    }
+
+    /// <summary>
+    /// The index is relative to the match: 0 is the match, negatives reach into the left context
+    /// and positives into the right.
+    /// </summary>
+    public Segment GetSegment(int index)
+    {
+      if (!IsSegmented)
+        throw new ArgumentOutOfRangeException("index", "This concordance is not segmented.");
+      return segments[span.LeftWidth + index];
+    }
+
+    public Span RawSpan
+    {
+      get
+      {
+        // The left width counts the characters before the match and the right width those after
+        // it. For example, text of 50 characters with a match at 20 of length 5 gives 20 and 25.
+        var span = new Span(Unit.Character, matchSegment.Index, (Length - (matchSegment.Index + matchSegment.Length)));
+        return span;
+      }
+    }
+
+    public int CompareSegmentTo(int index, Concordance value)
+    {
+      // This compares the two segment texts with culture-sensitive string ordering.
+      return GetSegment(index).ToString(Text).CompareTo(value.GetSegment(index).ToString(value.Text));
+    }
+
+    public Concordance(int index, string text, Span characterSpan, Segment matchSegment, String contextUri)
+    {
+      this.index = index;
+      // Length is taken from the text here and is not updated when Text is set later.
+      this.length = text.Length;
+      this.text = text;
+      this.span = characterSpan;
+      this.matchSegment = matchSegment;
+      this.documentUri = contextUri;
+    }
+
+    public Concordance(int index, string text, Span segmentedSpan, Segment[] segments, String contextUri)
+    {
+      this.index = index;
+      this.length = text.Length;
+      this.text = text;
+      this.span = segmentedSpan;
+      this.segments = segments;
+      // The segment array must hold more than LeftWidth items.
+      this.matchSegment = segments[segmentedSpan.LeftWidth];
+      this.documentUri = contextUri;
+    }
+
+    public unsafe static void Resection(Concordance concordance, Span span, Segmenter lre, Segmenter rle, char* pointer, int length, bool keep)
+    {
+    }
+
+    public enum Part { None, Left, Middle, Right };
+
+    protected internal static unsafe void Resection_Words(Concordance concordance, Span span, LeftToRightWordSegmenter lre, RightToLeftWordSegmenter rle, char* pointer, int length, bool keep)
+    {
+    }
+  }
+}

@@ -1,0 +1,70 @@
+using System;
+using System.Diagnostics;
+
+using Cyvidex.Text;
+using Cyvidex.Text.Filters;
+
+namespace Cyvidex.Text
+{
+    public static class Global
+    {
+        public static DocumentList Files = new DocumentList();
+        public static FilterList Filters = new FilterList();
+
+        public static Process Process = Process.GetCurrentProcess();
+        public static void Boost()
+        {
+            // Any exception from setting the priority is swallowed, so Boost never throws and the
+            // process keeps its current priority on failure.
+            try { Process.PriorityClass = ProcessPriorityClass.RealTime; }
+            catch { }
+        }
+
+        internal static bool AdvancedSelectFilesView = false;
+
+        static Global()
+        {
+            Wordlister.SegmenterLogic = new Cyvidex.Text.Segmentation.SegmenterLogic
+                (FlowDirection.LeftToRight, Segmentation.Customization.CharMethods.IsLetterOrDigit);
+            // Adds apostrophe and hyphen as extra word characters, checked with IsLetterOrDigit at
+            // the Back relative position.
+            Wordlister.SegmenterLogic.CharacterCheck.Extensions.Add("'-", Segmentation.RelativePosition.Back, Segmentation.Customization.CharMethods.IsLetterOrDigit);
+            Wordlister.SegmenterLogic.CountSentences = true;
+            // ClusterSize is preset to 2 so enabling Cluster later has a size.
+            Wordlister.Cluster = false; Wordlister.ClusterSize = 2;
+
+            Wordlister.ShowLengthsOfTypes = false;
+        }
+
+        public static string[] OpenFiles()
+        {
+            if (!Runtime.Mono)
+            {
+                // The constructor argument is true only when the OS major version is below 6.
+                var _dialog = new Vista_Api.OpenFileDialog(System.Environment.OSVersion.Version.Major < 6);
+                _dialog.Multiselect = true;
+                if (_dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                    return _dialog.FileNames;
+            }
+            else
+            {
+                var _dialog = new System.Windows.Forms.OpenFileDialog();
+                _dialog.Multiselect = true;
+                if (_dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                    return _dialog.FileNames;
+            }
+            // Returned when the dialog is not confirmed, so callers must handle null, not an empty
+            // array.
+            return null;
+        }
+
+        public static class Wordlister
+        {
+            public static Cyvidex.Text.Segmentation.SegmenterLogic SegmenterLogic;
+
+            public static bool Cluster;
+            public static int ClusterSize;
+            public static bool ShowLengthsOfTypes;
+        }
+    }
+}
