@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Threading;
 using System.Xml.Linq;
 using Cyvidex.Text.Segmentation;
 using Cyvidex.Text.Segmentation.Customization;
@@ -12,8 +13,8 @@ namespace Cyvidex.Text
     public static SegmenterModuleBuilder CustomizationModule = new SegmenterModuleBuilder("Cyvidex.Text.Customization");
     internal static SegmenterLogic DefaultSegmenterLogic = new SegmenterLogic(FlowDirection.LeftToRight);
     internal static Type DefaultSegmenterType;
-    [ThreadStatic] internal static LeftToRightWordSegmenter LeftToRightWordSegmenter = new LeftToRightWordSegmenter();
-    [ThreadStatic] internal static RightToLeftWordSegmenter RightToLeftWordSegmenter = new RightToLeftWordSegmenter();
+    internal static readonly ThreadLocal<LeftToRightWordSegmenter> LeftToRightWordSegmenter = new ThreadLocal<LeftToRightWordSegmenter>(() => new LeftToRightWordSegmenter());
+    internal static readonly ThreadLocal<RightToLeftWordSegmenter> RightToLeftWordSegmenter = new ThreadLocal<RightToLeftWordSegmenter>(() => new RightToLeftWordSegmenter());
 
     /// <summary>
     /// The options are set before the type is created from this logic, so the created type includes
@@ -75,7 +76,7 @@ namespace Cyvidex.Text
     /// </summary>
     public static unsafe Segment GetWordAt(char* pointer, int length, int matchIndex, int matchLength)
     {
-      return Segmenter.GetSegmentAt(RightToLeftWordSegmenter, LeftToRightWordSegmenter, matchIndex, matchLength, pointer, length);
+      return Segmenter.GetSegmentAt(RightToLeftWordSegmenter.Value, LeftToRightWordSegmenter.Value, matchIndex, matchLength, pointer, length);
     }
   }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Cyvidex.Text.Segmentation;
 
@@ -126,14 +127,45 @@ namespace Cyvidex.Text
       this.documentUri = contextUri;
     }
 
+    /// <summary>
+    /// Cuts the concordance into words: up to span.LeftWidth before the match, read by rle, and
+    /// up to span.RightWidth after it, read by lre. keep = false widens the match to the whole
+    /// word or words around it.
+    /// </summary>
     public unsafe static void Resection(Concordance concordance, Span span, Segmenter lre, Segmenter rle, char* pointer, int length, bool keep)
     {
+      var match = new Segment(concordance.Index + concordance.MatchSegment.Index, concordance.MatchSegment.Length);
+      if (!keep)
+        match = Segmenter.GetSegmentAt(rle, lre, match.Index, match.Length, pointer, length);
+
+      var segments = new List<Segment>();
+      rle.Reset(pointer, length, match.Index);
+      while (segments.Count < span.LeftWidth && rle.MoveNext())
+        segments.Insert(0, rle.Current);
+      int left = segments.Count;
+
+      segments.Add(match);
+      lre.Reset(pointer, length, match.Index + match.Length);
+      while (segments.Count - left - 1 < span.RightWidth && lre.MoveNext())
+        segments.Add(lre.Current);
+
+      // The text runs from the first segment to the end of the last, and the segments are
+      // shifted to index into it.
+      var last = segments[segments.Count - 1];
+      concordance.Index = segments[0].Index;
+      concordance.Length = last.Index + last.Length - concordance.Index;
+      concordance.Text = new string(pointer, concordance.Index, concordance.Length);
+      concordance.Segments = segments.ToArray();
+      TextMath.Segments.Shift(concordance.Segments, concordance.Index);
+      concordance.Span = new Span(Unit.Word, left, segments.Count - left - 1);
+      concordance.MatchSegment = concordance.Segments[left];
     }
 
     public enum Part { None, Left, Middle, Right };
 
     protected internal static unsafe void Resection_Words(Concordance concordance, Span span, LeftToRightWordSegmenter lre, RightToLeftWordSegmenter rle, char* pointer, int length, bool keep)
     {
+      Resection(concordance, span, lre, rle, pointer, length, keep);
     }
   }
 }

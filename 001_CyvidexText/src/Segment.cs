@@ -19,5 +19,9 @@ namespace Cyvidex.Text
         /// and in range.
         /// </summary>
         public unsafe string ToString(char* pointer) { return new string(pointer, Index, Length); }
+        /// <summary>
+        /// The segment's part of text.
+        /// </summary>
+        public string ToString(string text) { return text.Substring(Index, Length); }
     }
 }

@@ -18,9 +18,8 @@ namespace Cyvidex.Text
 
             public static Segment[] Segment(int index, int length, int segmentLength)
             {
-                // The segment count uses length - index, while the end position is index + length;
-                // the two agree only when index is 0.
-                int count = (int)Math.Ceiling((double)(length - index) / (double)segmentLength);
+                // The segment count comes from length, so the segments reach index + length.
+                int count = (int)Math.Ceiling((double)length / (double)segmentLength);
 
                 int endIndex = index + length;
 

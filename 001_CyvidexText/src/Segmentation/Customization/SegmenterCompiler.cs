@@ -878,7 +878,7 @@ namespace Cyvidex.Text.Segmentation.Customization
             }
 
             g.Emit(OpCodes.Ldarg_0);
-            g.Emit(OpCodes.Ldfld, SegmenterFields.s);
+            g.Emit(OpCodes.Ldfld, logic.FlowDirection == FlowDirection.RightToLeft ? SegmenterFields.e : SegmenterFields.s);
 
             switch (logic.FlowDirection)
             {
@@ -886,7 +886,7 @@ namespace Cyvidex.Text.Segmentation.Customization
                     g.Emit(OpCodes.Blt_Un_S, fail);
                     break;
                 case FlowDirection.RightToLeft:
-                    // Right-to-left compares against s as well, as the code stands.
+                    // Right-to-left, p + 2 must lie below e.
                     g.Emit(OpCodes.Bge_Un_S, fail);
                     break;
             }
