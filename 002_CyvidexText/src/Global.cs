@@ -26,9 +26,9 @@ namespace Cyvidex.Text
         {
             Wordlister.SegmenterLogic = new Cyvidex.Text.Segmentation.SegmenterLogic
                 (FlowDirection.LeftToRight, Segmentation.Customization.CharMethods.IsLetterOrDigit);
-            // Adds apostrophe and hyphen as extra word characters, checked with IsLetterOrDigit at
-            // the Back relative position.
-            Wordlister.SegmenterLogic.CharacterCheck.Extensions.Add("'-", Segmentation.RelativePosition.Back, Segmentation.Customization.CharMethods.IsLetterOrDigit);
+            // Adds apostrophe and hyphen as extra word characters when the character before them,
+            // in the scan's direction, is a letter or digit, as in "students'" and "e-mail".
+            Wordlister.SegmenterLogic.CharacterCheck.Extensions.Add("'-", Segmentation.RelativePosition.Following, Segmentation.Customization.CharMethods.IsLetterOrDigit);
             Wordlister.SegmenterLogic.CountSentences = true;
             // ClusterSize is preset to 2 so enabling Cluster later has a size.
             Wordlister.Cluster = false; Wordlister.ClusterSize = 2;

@@ -39,6 +39,32 @@ namespace Cyvidex.Text.WindowsInterface
         {
             C_LOC.X += size.Width - 5;
         }
+        /// <summary>
+        /// Draws the left context right-aligned at MAX_L_SIZE, then the match, then the right
+        /// context, each moved along by the width of the one before.
+        /// </summary>
+        protected override void Paint(Graphics graphics, Rectangle clipBounds, Rectangle cellBounds, int rowIndex,
+            DataGridViewElementStates cellState, object value, object formattedValue, string errorText,
+            DataGridViewCellStyle cellStyle, DataGridViewAdvancedBorderStyle advancedBorderStyle, DataGridViewPaintParts paintParts)
+        {
+            bool selected = (cellState & DataGridViewElementStates.Selected) != 0;
+            using (Brush back = new SolidBrush(selected ? cellStyle.SelectionBackColor : cellStyle.BackColor))
+                graphics.FillRectangle(back, cellBounds);
+            PaintBorder(graphics, clipBounds, cellBounds, cellStyle, advancedBorderStyle);
+
+            Font font = Style.Font;
+            Color fore = selected ? cellStyle.SelectionForeColor : cellStyle.ForeColor;
+            SizeF left = FixedMeasureString(graphics, L_TEXT, font);
+            C_LOC = new PointF(cellBounds.X + MAX_L_SIZE.Width - left.Width, cellBounds.Y + 2);
+            using (Brush brush = new SolidBrush(fore))
+            {
+                graphics.DrawString(L_TEXT, font, brush, C_LOC);
+                MN_HOR(left);
+                graphics.DrawString(M_TEXT, font, selected ? brush : Brushes.Blue, C_LOC);
+                MN_HOR(FixedMeasureString(graphics, M_TEXT, font));
+                graphics.DrawString(R_TEXT, font, brush, C_LOC);
+            }
+        }
         #region GRAPHICS CLASS METHODS...
         /// <summary>
         /// Trailing spaces are swapped for the same number of commas before measuring, because

@@ -6,8 +6,6 @@ using Cyvidex.Text;
 using System.Threading;
 using System.Resources;
 using Cyvidex.Text.Filters;
-using Cyvidex.Localisation;
-using Cyvidex.Windows;
 using System.Diagnostics;
 using System.Globalization;
 

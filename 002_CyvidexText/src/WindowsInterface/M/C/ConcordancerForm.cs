@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Drawing;
 using System.Windows.Forms;
 using System.Diagnostics;
 namespace Cyvidex.Text.WindowsInterface.M.C
@@ -23,11 +25,15 @@ namespace Cyvidex.Text.WindowsInterface.M.C
         private ToolStripMenuItem fileToolStripMenuItem;
         private ToolStripMenuItem newToolStripMenuItem;
         private ToolStripMenuItem searchToolStripMenuItem;
+        private ToolStripMenuItem sortToolStripMenuItem;
         private ToolStripMenuItem fastExitToolStripMenuItem;
         private ToolStripSeparator toolStripSeparator1;
         private StatusStrip statusStrip1;
+        private ToolStripStatusLabel statusLabel;
         private TabControl tabs;
         private TabPage concordanceTab;
+        private DataGridView concordanceGrid;
+        private DataGridViewTextBoxColumn concordanceColumn;
         private TabPage collocatesTab;
         private TabPage plotTab;
         private TabPage patternsTab;
@@ -48,6 +54,8 @@ namespace Cyvidex.Text.WindowsInterface.M.C
             watch = new Stopwatch();
             searchDialog = new ConcordancerSearchDialog();
             searchDialog.SearchRequested += searchDialog_SearchRequested;
+            sortDialog = new ConcordancerSortDialog();
+            sortDialog.SortRequested += sortDialog_SortRequested;
         }
 
         /// <summary>
@@ -78,7 +86,53 @@ namespace Cyvidex.Text.WindowsInterface.M.C
             {
                 Global.Boost();
                 list.Clear();
+                watch.Reset();
+                watch.Start();
+                foreach (DocumentInfo document in Global.Files)
+                    list.AddRange(document.Uri, document.ReadAllText(), settings.Pattern, settings.Span);
+                watch.Stop();
+                ShowLines();
+                statusLabel.Text = String.Format("{0} lines found in {1} ms", list.Count, watch.ElapsedMilliseconds);
             }
+        }
+
+        /// <summary>
+        /// One row per concordance, its left context, match and right context. The left contexts
+        /// end where the widest one ends, so the matches stand in one column.
+        /// </summary>
+        void ShowLines()
+        {
+            var rows = new List<DataGridViewRow>();
+            var cells = new List<DataGridViewConcordanceCell>();
+            SizeF widest = SizeF.Empty;
+            using (Graphics graphics = concordanceGrid.CreateGraphics())
+            {
+                foreach (Concordance concordance in list)
+                {
+                    Segment match = concordance.MatchSegment;
+                    var cell = new DataGridViewConcordanceCell(concordance.Text.Substring(0, match.Index),
+                        match.ToString(concordance.Text), concordance.Text.Substring(match.Index + match.Length));
+                    SizeF size = DataGridViewConcordanceCell.FixedMeasureString(graphics, cell.L_TEXT, cell.Style.Font);
+                    if (size.Width > widest.Width)
+                        widest = size;
+                    cells.Add(cell);
+                }
+            }
+            foreach (DataGridViewConcordanceCell cell in cells)
+            {
+                cell.MAX_L_SIZE = widest;
+                var row = new DataGridViewRow();
+                row.Cells.Add(cell);
+                rows.Add(row);
+            }
+            concordanceGrid.Rows.Clear();
+            concordanceGrid.Rows.AddRange(rows.ToArray());
+        }
+
+        void sortDialog_SortRequested(object sender, ConcordanceComparer comparer)
+        {
+            list.Sort(comparer.Compare);
+            ShowLines();
         }
 
         void ShowView()
@@ -99,6 +153,21 @@ namespace Cyvidex.Text.WindowsInterface.M.C
             searchDialog.Show();
         }
 
+        private void sortToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            if (sortDialog == null || sortDialog.IsDisposed)
+            {
+                sortDialog = new ConcordancerSortDialog();
+                sortDialog.SortRequested += sortDialog_SortRequested;
+            }
+            sortDialog.Show();
+        }
+
+        private void fastExitToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            Close();
+        }
+
         protected override void Dispose(bool disposing)
         {
             if (disposing && (components != null))
@@ -114,11 +183,15 @@ namespace Cyvidex.Text.WindowsInterface.M.C
             this.fileToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.newToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.searchToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.sortToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripSeparator1 = new System.Windows.Forms.ToolStripSeparator();
             this.fastExitToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.statusStrip1 = new System.Windows.Forms.StatusStrip();
+            this.statusLabel = new System.Windows.Forms.ToolStripStatusLabel();
             this.tabs = new System.Windows.Forms.TabControl();
             this.concordanceTab = new System.Windows.Forms.TabPage();
+            this.concordanceGrid = new System.Windows.Forms.DataGridView();
+            this.concordanceColumn = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.collocatesTab = new System.Windows.Forms.TabPage();
             this.plotTab = new System.Windows.Forms.TabPage();
             this.patternsTab = new System.Windows.Forms.TabPage();
@@ -128,6 +201,7 @@ namespace Cyvidex.Text.WindowsInterface.M.C
             this.notesTab = new System.Windows.Forms.TabPage();
             this.menuStrip1.SuspendLayout();
             this.tabs.SuspendLayout();
+            ((System.ComponentModel.ISupportInitialize)(this.concordanceGrid)).BeginInit();
             this.SuspendLayout();
             // 
             // menuStrip1
@@ -144,6 +218,7 @@ namespace Cyvidex.Text.WindowsInterface.M.C
             // 
             this.fileToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.newToolStripMenuItem,
+            this.sortToolStripMenuItem,
             this.toolStripSeparator1,
             this.fastExitToolStripMenuItem});
             this.fileToolStripMenuItem.Name = "fileToolStripMenuItem";
@@ -165,6 +240,13 @@ namespace Cyvidex.Text.WindowsInterface.M.C
             this.searchToolStripMenuItem.Text = "&Search...";
             this.searchToolStripMenuItem.Click += new System.EventHandler(this.searchToolStripMenuItem_Click);
             // 
+            // sortToolStripMenuItem
+            // 
+            this.sortToolStripMenuItem.Name = "sortToolStripMenuItem";
+            this.sortToolStripMenuItem.Size = new System.Drawing.Size(116, 22);
+            this.sortToolStripMenuItem.Text = "S&ort...";
+            this.sortToolStripMenuItem.Click += new System.EventHandler(this.sortToolStripMenuItem_Click);
+            // 
             // toolStripSeparator1
             // 
             this.toolStripSeparator1.Name = "toolStripSeparator1";
@@ -175,14 +257,22 @@ namespace Cyvidex.Text.WindowsInterface.M.C
             this.fastExitToolStripMenuItem.Name = "fastExitToolStripMenuItem";
             this.fastExitToolStripMenuItem.Size = new System.Drawing.Size(116, 22);
             this.fastExitToolStripMenuItem.Text = "Fast E&xit";
+            this.fastExitToolStripMenuItem.Click += new System.EventHandler(this.fastExitToolStripMenuItem_Click);
             // 
             // statusStrip1
             // 
+            this.statusStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.statusLabel});
             this.statusStrip1.Location = new System.Drawing.Point(0, 575);
             this.statusStrip1.Name = "statusStrip1";
             this.statusStrip1.Size = new System.Drawing.Size(830, 22);
             this.statusStrip1.TabIndex = 1;
             this.statusStrip1.Text = "statusStrip1";
+            // 
+            // statusLabel
+            // 
+            this.statusLabel.Name = "statusLabel";
+            this.statusLabel.Size = new System.Drawing.Size(0, 17);
             // 
             // tabs
             // 
@@ -203,6 +293,7 @@ namespace Cyvidex.Text.WindowsInterface.M.C
             // 
             // concordanceTab
             // 
+            this.concordanceTab.Controls.Add(this.concordanceGrid);
             this.concordanceTab.Location = new System.Drawing.Point(4, 22);
             this.concordanceTab.Name = "concordanceTab";
             this.concordanceTab.Padding = new System.Windows.Forms.Padding(3);
@@ -210,6 +301,28 @@ namespace Cyvidex.Text.WindowsInterface.M.C
             this.concordanceTab.TabIndex = 0;
             this.concordanceTab.Text = "Concordance";
             this.concordanceTab.UseVisualStyleBackColor = true;
+            // 
+            // concordanceGrid
+            // 
+            this.concordanceGrid.AllowUserToAddRows = false;
+            this.concordanceGrid.AllowUserToDeleteRows = false;
+            this.concordanceGrid.ColumnHeadersVisible = false;
+            this.concordanceGrid.Columns.AddRange(new System.Windows.Forms.DataGridViewColumn[] {
+            this.concordanceColumn});
+            this.concordanceGrid.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.concordanceGrid.Location = new System.Drawing.Point(3, 3);
+            this.concordanceGrid.Name = "concordanceGrid";
+            this.concordanceGrid.ReadOnly = true;
+            this.concordanceGrid.RowHeadersVisible = false;
+            this.concordanceGrid.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
+            this.concordanceGrid.Size = new System.Drawing.Size(816, 519);
+            this.concordanceGrid.TabIndex = 0;
+            // 
+            // concordanceColumn
+            // 
+            this.concordanceColumn.AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode.Fill;
+            this.concordanceColumn.Name = "concordanceColumn";
+            this.concordanceColumn.ReadOnly = true;
             // 
             // collocatesTab
             // 
@@ -295,6 +408,7 @@ namespace Cyvidex.Text.WindowsInterface.M.C
             this.menuStrip1.ResumeLayout(false);
             this.menuStrip1.PerformLayout();
             this.tabs.ResumeLayout(false);
+            ((System.ComponentModel.ISupportInitialize)(this.concordanceGrid)).EndInit();
             this.ResumeLayout(false);
             this.PerformLayout();
         }

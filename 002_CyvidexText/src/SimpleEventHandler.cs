@@ -1,0 +1,4 @@
+namespace Cyvidex.Text
+{
+    public delegate void SimpleEventHandler<TSender, TArgs>(TSender sender, TArgs e);
+}
