@@ -73,14 +73,16 @@ public class ConcordancerTests : IDisposable
     public void SortsTheLinesInTheOrderChosen()
     {
         Search("at", 1, 1, 0);
+        Assert.Equal(new[] { "One/ [cat]", "cat [sat]", "A [cat]" }, Lines());
         ProgramTests.Click(form, "File", "Sort...");
         var dialog = Field<ConcordancerSortDialog>(form, "sortDialog");
-        Field<NumericUpDown>(dialog, "targetUpDown").Value = -1;
-        Field<Button>(dialog, "sortButton").PerformClick();
-        Assert.Equal(new[] { "A [cat]", "cat [sat]", "One/ [cat]" }, Lines());
-
         Field<ComboBox>(dialog, "orderComboBox").SelectedIndex = 2;
         Field<Button>(dialog, "sortButton").PerformClick();
         Assert.Equal("A [cat]", Lines()[0]);
+
+        Field<ComboBox>(dialog, "orderComboBox").SelectedIndex = 0;
+        Field<NumericUpDown>(dialog, "targetUpDown").Value = -1;
+        Field<Button>(dialog, "sortButton").PerformClick();
+        Assert.Equal(new[] { "A [cat]", "cat [sat]", "One/ [cat]" }, Lines());
     }
 }
