@@ -30,16 +30,22 @@ namespace Cyvidex.Counters
 
         public void Add(Counter<T> counter)
         {
-            for (int i = 0; i < counter.table.count; i++)
-                if (counter.table.entries[i].value != 0)
-                    Add(counter.table.entries[i].key, counter.table.entries[i].value);
+            Merge(counter, 1);
         }
 
         public void Subtract(Counter<T> counter)
         {
+            Merge(counter, -1);
+        }
+
+        /// <summary>
+        /// Adds each live count of the other counter times sign; a freed slot holds 0.
+        /// </summary>
+        void Merge(Counter<T> counter, int sign)
+        {
             for (int i = 0; i < counter.table.count; i++)
                 if (counter.table.entries[i].value != 0)
-                    Add(counter.table.entries[i].key, -counter.table.entries[i].value);
+                    Add(counter.table.entries[i].key, sign * counter.table.entries[i].value);
         }
 
         public void Reset()

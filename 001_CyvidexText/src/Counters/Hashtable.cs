@@ -146,9 +146,8 @@ namespace Cyvidex.Counters
         /// </summary>
         public TKey[] GetKeyOrder()
         {
-            TKey[] keys = LiveSlots().ConvertAll(i => entries[i].key).ToArray();
-            Array.Sort(keys, (IComparer<TKey>)(keys is string[] ? StringComparer.Ordinal : (object)Comparer<TKey>.Default));
-            return keys;
+            var comparer = (IComparer<TKey>)(typeof(TKey) == typeof(string) ? StringComparer.Ordinal : (object)Comparer<TKey>.Default);
+            return GetKeyOrder(comparer.Compare);
         }
 
         public TKey[] GetKeyOrder(Comparison<TKey> comparison)
