@@ -22,7 +22,7 @@ namespace Cyvidex.Counters
         {
             int i = table.FindEntry(item);
             if (i < 0)
-                table.Add(item, count);
+                table.AddNew(item, count);
             else if ((table.entries[i].value += count) == 0)
                 table.Remove(item);
             tokenCount += count;

@@ -77,6 +77,15 @@ namespace Cyvidex.Counters
                 entries[i].value = value;
                 return;
             }
+            AddNew(key, value);
+        }
+
+        /// <summary>
+        /// Adds a key that FindEntry has not found, in a freed slot first.
+        /// </summary>
+        internal void AddNew(TKey key, TValue value)
+        {
+            int i;
             if (freeCount > 0)
             {
                 i = freeList;
@@ -102,9 +111,9 @@ namespace Cyvidex.Counters
             Array.Resize(ref entries, count * 2 + 1);
             buckets = new int[entries.Length];
             for (int i = 0; i < buckets.Length; i++) buckets[i] = -1;
+            // Resize is reached only when no slot is free, so every slot is live.
             for (int i = 0; i < count; i++)
             {
-                if (entries[i].hashCode < 0) continue;
                 int bucket = entries[i].hashCode % buckets.Length;
                 entries[i].next = buckets[bucket];
                 buckets[bucket] = i;
