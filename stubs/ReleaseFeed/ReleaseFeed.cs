@@ -44,11 +44,11 @@ namespace ReleaseFeed
         /// </summary>
         static void Answer(NetworkStream stream, string file)
         {
-            StringBuilder head = new StringBuilder();
-            int b;
-            while (!head.ToString().EndsWith("\r\n\r\n") && (b = stream.ReadByte()) != -1)
-                head.Append((char)b);
-            Console.WriteLine(head.ToString().Split('\r')[0]);
+            StreamReader reader = new StreamReader(stream, Encoding.ASCII);
+            Console.WriteLine(reader.ReadLine());
+            while (!String.IsNullOrEmpty(reader.ReadLine()))
+            {
+            }
 
             byte[] body = File.ReadAllBytes(file);
             byte[] status = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: application/rss+xml\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
