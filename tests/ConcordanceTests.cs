@@ -45,15 +45,15 @@ public class ConcordanceTests
         var list = new ConcordanceList();
         list.AddRange("a.txt", "one two, three four five six. Seven", new Regex("wo|fou|Seven"), new Span(Unit.Word, 2, 2));
 
-        Assert.Equal(new[] { "one", "two", "three", "four" }, Words(list[0]));
+        Assert.Equal(new[] { "", "one", "two", "three", "four" }, Words(list[0]));
         Assert.Equal(new[] { "two", "three", "four", "five", "six" }, Words(list[1]));
-        Assert.Equal(new[] { "five", "six", "Seven" }, Words(list[2]));
-        Assert.Equal(new[] { 1, 2, 2 }, list.Select(c => c.Span.LeftWidth));
-        Assert.Equal(new[] { 2, 2, 0 }, list.Select(c => c.Span.RightWidth));
+        Assert.Equal(new[] { "five", "six", "Seven", "", "" }, Words(list[2]));
+        Assert.All(list, c => Assert.Equal(new Span(Unit.Word, 2, 2), c.Span));
         Assert.Equal(new[] { "two", "four", "Seven" }, list.Select(c => c.MatchString));
+        Assert.Equal(new[] { "two", "four", "Seven" }, list.Select(c => c.MatchSegment.ToString(c.Text)));
+        Assert.Equal("one two, three four", list[0].Text);
         Assert.Equal("two, three four five six", list[1].Text);
         Assert.Equal(4, list[1].Index);
-        Assert.Equal(Unit.Word, list[1].Span.Unit);
     }
 
     [Fact]
@@ -89,5 +89,20 @@ public class ConcordanceTests
         list.Reverse();
         list.Sort(comparer.Compare);
         Assert.Equal(new[] { "a", "bb", "ccc" }, list.Select(c => c.GetSegment(-1).ToString(c.Text)));
+    }
+
+    [Fact]
+    public void SortsLinesWithNoWordBeforeOrAfterTheMatchFirst()
+    {
+        var list = new ConcordanceList();
+        list.AddRange("a.txt", "x bb. a x. ccc x", new Regex("x"), new Span(Unit.Word, 1, 1));
+        var comparer = new ConcordanceComparer(new Target(Unit.Word, -1));
+
+        list.Sort(comparer.Compare);
+        Assert.Equal(new[] { "", "a", "ccc" }, list.Select(c => c.GetSegment(-1).ToString(c.Text)));
+
+        comparer.Target = new Target(Unit.Word, 1);
+        list.Sort(comparer.Compare);
+        Assert.Equal(new[] { "", "bb", "ccc" }, list.Select(c => c.GetSegment(1).ToString(c.Text)));
     }
 }

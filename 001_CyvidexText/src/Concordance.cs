@@ -150,15 +150,18 @@ namespace Cyvidex.Text
         segments.Add(lre.Current);
 
       // The text runs from the first segment to the end of the last, and the segments are
-      // shifted to index into it.
+      // shifted to index into it. Places with no word, near a text's start or end, hold
+      // Segment.Empty, which Shift leaves as it is.
       var last = segments[segments.Count - 1];
       concordance.Index = segments[0].Index;
       concordance.Length = last.Index + last.Length - concordance.Index;
       concordance.Text = new string(pointer, concordance.Index, concordance.Length);
+      segments.InsertRange(0, Enumerable.Repeat(Segment.Empty, span.LeftWidth - left));
+      segments.AddRange(Enumerable.Repeat(Segment.Empty, span.LeftWidth + 1 + span.RightWidth - segments.Count));
       concordance.Segments = segments.ToArray();
       TextMath.Segments.Shift(concordance.Segments, concordance.Index);
-      concordance.Span = new Span(Unit.Word, left, segments.Count - left - 1);
-      concordance.MatchSegment = concordance.Segments[left];
+      concordance.Span = span;
+      concordance.MatchSegment = concordance.Segments[span.LeftWidth];
     }
 
     public enum Part { None, Left, Middle, Right };

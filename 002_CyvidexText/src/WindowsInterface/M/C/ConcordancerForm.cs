@@ -129,10 +129,21 @@ namespace Cyvidex.Text.WindowsInterface.M.C
             concordanceGrid.Rows.AddRange(rows.ToArray());
         }
 
+        /// <summary>
+        /// A comparison the lines can't take, such as by segment on a character concordance, shows
+        /// as a message and leaves the lines as they were.
+        /// </summary>
         void sortDialog_SortRequested(object sender, ConcordanceComparer comparer)
         {
-            list.Sort(comparer.Compare);
-            ShowLines();
+            try
+            {
+                list.Sort(comparer.Compare);
+                ShowLines();
+            }
+            catch (InvalidOperationException ex)
+            {
+                MessageBox.Show((ex.InnerException ?? ex).Message, UserInterface.Name, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
         }
 
         void ShowView()
@@ -149,7 +160,9 @@ namespace Cyvidex.Text.WindowsInterface.M.C
                 searchDialog = new ConcordancerSearchDialog();
                 searchDialog.SearchRequested += searchDialog_SearchRequested;
             }
-            // Show is modeless, so this window stays usable while the dialog is open.
+            // Show is modeless, so this window stays usable while the dialog is open; as its owner,
+            // this window closes it too.
+            searchDialog.Owner = this;
             searchDialog.Show();
         }
 
@@ -160,6 +173,7 @@ namespace Cyvidex.Text.WindowsInterface.M.C
                 sortDialog = new ConcordancerSortDialog();
                 sortDialog.SortRequested += sortDialog_SortRequested;
             }
+            sortDialog.Owner = this;
             sortDialog.Show();
         }
 
