@@ -23,6 +23,7 @@ public class ConcordanceTests
         Assert.Equal(new[] { 0, 3, 3 }, list.Select(c => c.Span.LeftWidth));
         Assert.Equal(new[] { 4, 4, 0 }, list.Select(c => c.Span.RightWidth));
         Assert.Equal("cat", list[1].MatchSegment.ToString(list[1].Text));
+        Assert.Equal("cat", list[1].MatchString);
         Assert.False(list[1].IsSegmented);
     }
 

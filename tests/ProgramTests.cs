@@ -79,6 +79,12 @@ public class ProgramTests : IDisposable
         Assert.Equal(new[] { paths[1] }, Global.Files.Select(d => d.Uri));
         Assert.Equal(Global.Files, main.documentInfoGrid.GetDocuments());
         Assert.Equal(new[] { 1 }, DocumentsGrid.Selection.GetSelectionRegion().GetRowsIndex());
+
+        // The header row, selected with the rest, is left and does not move the rows after it.
+        DocumentsGrid.Selection.SelectRow(0, true);
+        typeof(Control).GetMethod("OnKeyUp", BindingFlags.NonPublic | BindingFlags.Instance)
+            .Invoke(DocumentsGrid, new object[] { new KeyEventArgs(Keys.Delete) });
+        Assert.Empty(Global.Files);
     }
 
     [Fact]

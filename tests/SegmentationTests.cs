@@ -35,20 +35,31 @@ public class SegmentationTests
         logic.FlowDirection = FlowDirection.RightToLeft;
         segmenter = Segmenter.CreateInstance(logic);
         Assert.Equal(new[] { "o", "Go", "stop", "Don't" }, Read(segmenter, segmenter, "Don't stop. Go! 'o'"));
+
+        // An extension with no position condition joins the segment wherever it stands; its set
+        // may be longer than a short branch reaches.
+        logic = new SegmenterLogic(FlowDirection.LeftToRight);
+        logic.CharacterCheck.Extensions.Add(new CharacterCheckExtension("'-_#@$%&*+=~^|/<>{}[]"));
+        segmenter = Segmenter.CreateInstance(logic);
+        Assert.Equal(new[] { "-e-mail", "x_y" }, Read(segmenter, segmenter, "-e-mail, x_y. "));
+        logic.CountSentences = true;
+        segmenter = Segmenter.CreateInstance(logic);
+        Assert.Equal(new[] { "-e-mail", "x_y" }, Read(segmenter, segmenter, "-e-mail, x_y. "));
+        Assert.Equal(1, segmenter.SentenceCount);
     }
 
     [Fact]
-    public void CountsSentencesRightToLeftAsTheHandWrittenSegmenterDoes()
+    public void CountsSentencesRightToLeftAsFromLeftToRight()
     {
         var logic = new SegmenterLogic(FlowDirection.RightToLeft);
         logic.CountSentences = true;
         Segmenter compiled = Segmenter.CreateInstance(logic);
         Segmenter written = new RightToLeftWordSegmenter();
 
-        Assert.Equal(new[] { "two", "one" }, Read(compiled, compiled, "one.two"));
-        Assert.Equal(new[] { "two", "one" }, Read(written, written, "one.two"));
-        Assert.Equal(1, compiled.SentenceCount);
-        Assert.Equal(1, written.SentenceCount);
+        Assert.Equal(new[] { "three", "two", "one" }, Read(compiled, compiled, "one.two. three!"));
+        Assert.Equal(new[] { "three", "two", "one" }, Read(written, written, "one.two. three!"));
+        Assert.Equal(3, compiled.SentenceCount);
+        Assert.Equal(3, written.SentenceCount);
     }
 
     [Fact]
@@ -61,10 +72,17 @@ public class SegmentationTests
     }
 
     [Fact]
-    public void ClustersWordsInBothDirections()
+    public unsafe void ClustersWordsInBothDirections()
     {
         Segmenter segmenter = Segmenter.CreateInstance(new SegmenterLogic(FlowDirection.LeftToRight));
-        Assert.Equal(new[] { "a b", "b c", "d e" }, Read(new LeftToRightClusterer(segmenter, 2), segmenter, "a b c. d e"));
+        var clusterer = new LeftToRightClusterer(segmenter, 2);
+        Assert.Equal(new[] { "a b", "b c", "d e" }, Read(clusterer, segmenter, "a b c. d e"));
+        fixed (char* pointer = "f g")
+        {
+            clusterer.Reset(pointer, 3);
+            Assert.True(clusterer.MoveNext());
+            Assert.Equal("f g", clusterer.Current);
+        }
 
         segmenter = Segmenter.CreateInstance(new SegmenterLogic(FlowDirection.RightToLeft));
         Assert.Equal(new[] { "d e", "b c", "a b" }, Read(new RightToLeftClusterer(segmenter, 2), segmenter, "a b c. d e"));
@@ -93,9 +111,10 @@ public class SegmentationTests
         var module = new SegmenterModuleBuilder(name);
         module.DefineSegmenter("Words").Compile(new SegmenterLogic(FlowDirection.LeftToRight)).CreateType();
 
-        module.Save();
+        module.Save(name + "Copy.dll");
 
-        Assert.True(File.Exists(name + ".dll"));
+        Assert.True(File.Exists(name + "Copy.dll"));
         File.Delete(name + ".dll");
+        File.Delete(name + "Copy.dll");
     }
 }

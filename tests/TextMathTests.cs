@@ -35,6 +35,7 @@ public class TextMathTests
     public void DividesSegmentsAndShiftsThem()
     {
         Assert.Equal(new[] { 3, 3, 3, 1 }, TextMath.Segments.Divide(0, 10, 3).Select(s => s.Length));
+        Assert.Equal(new[] { 1, 1 }, TextMath.Segments.Divide(0, 2, 3).Select(s => s.Length));
 
         var segments = TextMath.Segments.Segment(5, 10, 3);
         Assert.Equal(new[] { 5, 8, 11, 14 }, segments.Select(s => s.Index));

@@ -50,9 +50,9 @@ namespace Cyvidex.Text
 
     public String MatchString
     {
-      // The match is the segment just after the left context, so its array position equals
-      // Span.LeftWidth.
-      get { return segments[span.LeftWidth].ToString(this.text); }
+      // A segmented concordance holds its match at Segments[Span.LeftWidth] as MatchSegment too,
+      // and a character concordance has no segments.
+      get { return matchSegment.ToString(this.text); }
     }
 
     private Span span;

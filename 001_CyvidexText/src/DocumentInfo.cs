@@ -85,8 +85,8 @@ namespace Cyvidex.Text
 
         public override bool Equals(object obj)
         {
-            // Throws on null or on an object of another type, because of the cast.
-            return Equals((DocumentInfo)obj);
+            // Null or an object of another type is never equal.
+            return obj is DocumentInfo && Equals((DocumentInfo)obj);
         }
 
         public override int GetHashCode()

@@ -7,9 +7,9 @@ namespace Cyvidex.Text {
 	public static class Library
 	{
 		static Version getAV () {
-			// The version comes from the informational version attribute of the calling assembly,
+			// The version comes from the informational version attribute of this library's assembly,
 			// and it must parse as a Version or the type initialiser fails.
-			return new Version (((System.Reflection.AssemblyInformationalVersionAttribute)Attribute.GetCustomAttribute(System.Reflection.Assembly.GetCallingAssembly(), typeof (System.Reflection.AssemblyInformationalVersionAttribute))).InformationalVersion);
+			return new Version (((System.Reflection.AssemblyInformationalVersionAttribute)Attribute.GetCustomAttribute(typeof (Library).Assembly, typeof (System.Reflection.AssemblyInformationalVersionAttribute))).InformationalVersion);
 		}
 
 		/// <summary>

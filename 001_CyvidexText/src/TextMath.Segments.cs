@@ -12,8 +12,9 @@ namespace Cyvidex.Text
             public static Segment[] Divide(int index, int length, int divisor)
             {
                 // The segment length is rounded down, so any remainder becomes one extra short
-                // segment; for example, a length of 10 divided by 3 gives lengths 3, 3, 3 and 1.
-                return Segment(index, length, length / divisor);
+                // segment; for example, a length of 10 divided by 3 gives lengths 3, 3, 3 and 1. It
+                // is at least 1, so a length of 2 divided by 3 gives lengths 1 and 1.
+                return Segment(index, length, Math.Max(1, length / divisor));
             }
 
             public static Segment[] Segment(int index, int length, int segmentLength)

@@ -16,7 +16,7 @@ namespace Cyvidex.Text
         {
             // Any exception from setting the priority is swallowed, so Boost never throws and the
             // process keeps its current priority on failure.
-            try { Process.PriorityClass = ProcessPriorityClass.RealTime; }
+            try { Process.PriorityClass = ProcessPriorityClass.High; }
             catch { }
         }
 

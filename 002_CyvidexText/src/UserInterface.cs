@@ -20,7 +20,7 @@ namespace Cyvidex.Text
         static readonly Version version = getAV();
         private static Version getAV()
         {
-            AssemblyInformationalVersionAttribute v = (AssemblyInformationalVersionAttribute)Attribute.GetCustomAttribute(Assembly.GetCallingAssembly(), typeof(AssemblyInformationalVersionAttribute));
+            AssemblyInformationalVersionAttribute v = (AssemblyInformationalVersionAttribute)Attribute.GetCustomAttribute(typeof(UserInterface).Assembly, typeof(AssemblyInformationalVersionAttribute));
             return new Version(v.InformationalVersion);
         }
         
@@ -120,8 +120,8 @@ namespace Cyvidex.Text
             public static Release CheckForUpdate()
             {
                 HttpWebRequest www = (HttpWebRequest)WebRequest.Create("http://blog.example/2007/01/blog-post.html");
-                WebResponse res = www.GetResponse();
-                res.GetResponseStream().ReadByte();
+                using (WebResponse res = www.GetResponse())
+                    res.GetResponseStream().ReadByte();
 
                 XDocument release = XDocument.Load("http://releases.example/export/rss2_projfiles.php?group_id=100000");
                 List<XElement> items = new List<XElement>(release.Root.Element("channel").Elements("item"));

@@ -62,8 +62,8 @@ namespace Cyvidex.Text.Filters {
         /// </summary>
         private static FilterList Parse(XDocument document) {
             var filterList = new FilterList();
-            if (document.DocumentType.Name != "filters") {
-                throw new System.Xml.XmlException("unknown document type: " + document.DocumentType.Name);
+            if (document.DocumentType?.Name != "filters") {
+                throw new System.Xml.XmlException("unknown document type: " + document.DocumentType?.Name);
             }
             foreach (var filterElement in document.Element("filters").Elements("filter"))
             {

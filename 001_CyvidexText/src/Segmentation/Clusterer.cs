@@ -177,7 +177,7 @@ namespace Cyvidex.Text.Segmentation
         }
 
         /// <summary>
-        /// Clears the carried-over state; clusterBuilder is left as it is.
+        /// Clears the carried-over state, the words in clusterBuilder with it.
         /// </summary>
         void reset()
         {
@@ -185,6 +185,7 @@ namespace Cyvidex.Text.Segmentation
 
             cluster = null;
             trims.Clear();
+            clusterBuilder.Remove(0, clusterBuilder.Length);
         }
 
         public void Reset()

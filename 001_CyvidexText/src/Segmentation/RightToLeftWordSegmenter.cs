@@ -80,8 +80,9 @@ namespace Cyvidex.Text.Segmentation
 
             if (*p == '.' || *p == '?' || *p == '!')
             {
-                // In this direction a sentence mark counts only when a letter or digit follows it.
-                if (p + 1 < e && char.IsLetterOrDigit(p[1]))
+                // As left to right, a sentence mark counts only when a letter or digit comes just
+                // before it, so "..." is counted once.
+                if (p - 1 >= s && char.IsLetterOrDigit(p[-1]))
                     SentenceCount++;
             }
 

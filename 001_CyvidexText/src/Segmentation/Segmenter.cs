@@ -197,8 +197,9 @@ namespace Cyvidex.Text.Segmentation
                 throw new ArgumentException("", "lre");
 
             rle.Reset(pointer, length, matchIndex + 1);
-            // Starts the left-to-right scan two characters before the match end.
-            lre.Reset(pointer, length, matchIndex + matchLength - 1 - 1);
+            // Starts the left-to-right scan two characters before the match end, but not before
+            // the text.
+            lre.Reset(pointer, length, Math.Max(0, matchIndex + matchLength - 1 - 1));
 
             rle.MoveNext();
                                     

@@ -10,15 +10,16 @@ namespace Cyvidex.Text.WindowsInterface
         internal string L_TEXT, M_TEXT, R_TEXT;
         internal SizeF MAX_L_SIZE;
         PointF C_LOC = PointF.Empty;
+        static readonly Font MONOSPACE = new Font(FontFamily.GenericMonospace, 10);
 
         public DataGridViewConcordanceCell(string left, string middle, string right)
         {
             L_TEXT = SLREPLACE(left);
             M_TEXT = SLREPLACE(middle);
             R_TEXT = SLREPLACE(right);
-            // Every cell gets a 10-point generic monospace font, so a string's width depends only
-            // on its character count.
-            this.Style.Font = new Font(FontFamily.GenericMonospace, 10);
+            // Every cell shares one 10-point generic monospace font, so a string's width depends
+            // only on its character count.
+            this.Style.Font = MONOSPACE;
         }
         string SLREPLACE(string text)
         {

@@ -151,7 +151,7 @@ namespace Cyvidex.Text.WindowsInterface
                     int row = selectionIndices[i];
 
                     // Decrement row number to account for those previously deleted
-                    row -= count++;
+                    row -= count;
 
                     // Can't delete header row
                     if (row > 0)
@@ -159,6 +159,7 @@ namespace Cyvidex.Text.WindowsInterface
                         // Read the document before removing the row whose cells it comes from.
                         deletedDocuments.Add(GetDocument(row));
                         grid.Rows.Remove(row);
+                        count++;
                     }
                 }
 

@@ -61,10 +61,10 @@ namespace Cyvidex.Text.WindowsInterface
 
             try
             {
-                // Setting RealTime can throw without enough rights, and the empty catch lets
-                // startup go on at normal priority.
+                // Setting High can throw without enough rights, and the empty catch lets startup
+                // go on at normal priority.
                 System.Diagnostics.Process.GetCurrentProcess().PriorityClass =
-                    System.Diagnostics.ProcessPriorityClass.RealTime;
+                    System.Diagnostics.ProcessPriorityClass.High;
             }
             catch
             {
@@ -73,12 +73,13 @@ namespace Cyvidex.Text.WindowsInterface
             // Add filters to our global list
             try
             {
-                // A missing or malformed Filters.xml is swallowed, leaving the global filter list
-                // empty rather than stopping startup.
+                // A missing or malformed Filters.xml is shown as a message, and startup goes on
+                // with the global filter list empty.
                 Global.Filters.AddRange(FilterList.Load("Filters.xml"));
             }
-            catch
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message, UserInterface.Name, MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
             // Configure runtime
             Application.EnableVisualStyles();

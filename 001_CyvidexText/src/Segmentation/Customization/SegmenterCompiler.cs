@@ -865,46 +865,19 @@ namespace Cyvidex.Text.Segmentation.Customization
             g.Emit(OpCodes.Ldc_I4_2);
             g.Emit(OpCodes.Conv_I);
 
-            // The char behind the punctuation is checked in the scan direction: p - 2
-            // left-to-right and p + 2 right-to-left.
-            switch (logic.FlowDirection)
-            {
-                case FlowDirection.LeftToRight:
-                    g.Emit(OpCodes.Sub);
-                    break;
-                case FlowDirection.RightToLeft:
-                    g.Emit(OpCodes.Add);
-                    break;
-            }
+            // The char just before the punctuation in the text, p - 2, is checked in either scan
+            // direction, so both directions count the same sentences.
+            g.Emit(OpCodes.Sub);
 
             g.Emit(OpCodes.Ldarg_0);
-            g.Emit(OpCodes.Ldfld, logic.FlowDirection == FlowDirection.RightToLeft ? SegmenterFields.e : SegmenterFields.s);
-
-            switch (logic.FlowDirection)
-            {
-                case FlowDirection.LeftToRight:
-                    g.Emit(OpCodes.Blt_Un_S, fail);
-                    break;
-                case FlowDirection.RightToLeft:
-                    // Right-to-left, p + 2 must lie below e.
-                    g.Emit(OpCodes.Bge_Un_S, fail);
-                    break;
-            }
+            g.Emit(OpCodes.Ldfld, SegmenterFields.s);
+            g.Emit(OpCodes.Blt_Un_S, fail);
 
             // *pt is whitespace
             g.Emit(OpCodes.Ldarg_1);
             g.Emit(OpCodes.Ldc_I4_2);
             g.Emit(OpCodes.Conv_I);
-
-            switch (logic.FlowDirection)
-            {
-                case FlowDirection.LeftToRight:
-                    g.Emit(OpCodes.Sub);
-                    break;
-                case FlowDirection.RightToLeft:
-                    g.Emit(OpCodes.Add);
-                    break;
-            }
+            g.Emit(OpCodes.Sub);
             logic.CharacterCheck.BaseMethod.EmitCall(g);
             // A sentence is counted only when that neighbouring char passes the base check. Either
             // way IsVoid returns true, so the punctuation always acts as a separator.
@@ -985,9 +958,10 @@ namespace Cyvidex.Text.Segmentation.Customization
                     g.Emit(OpCodes.Ldarg_1);
                     g.Emit(OpCodes.Ldind_U2);
                     // Ldc_I4 with a full int is used instead of the short form because char values
-                    // above 127 do not fit Ldc_I4_S.
+                    // above 127 do not fit Ldc_I4_S. Beq takes a four-byte offset, so match is
+                    // reached past any number of chars.
                     g.Emit(OpCodes.Ldc_I4, (int)c);
-                    g.Emit(OpCodes.Beq_S, match);
+                    g.Emit(OpCodes.Beq, match);
                 }
                 else
                 {
@@ -1074,15 +1048,26 @@ namespace Cyvidex.Text.Segmentation.Customization
                 {
                     EmitExtensionPositionCheck(g, exBranch, logic, condition);
                 }
+                else
+                {
+                    // With no condition, an extension char always joins the segment.
+                    g.Emit(OpCodes.Ldc_I4_0);
+                    g.Emit(OpCodes.Ret);
+                }
 
                 if (logic.CountSentences)
                 {
                     // exBranch is marked here only when the position check did not mark it, so
-                    // chars outside the extension fall into sentence counting. When there is no
-                    // condition and no counting, exBranch stays unmarked and the extension match
-                    // path has no return.
+                    // chars outside the extension fall into sentence counting.
                     g.MarkLabel(exBranch);
                     EmitSentenceCountingCode(g, logic);
+                }
+                else if (condition == null)
+                {
+                    // Without counting, a char outside the extension is void.
+                    g.MarkLabel(exBranch);
+                    g.Emit(OpCodes.Ldc_I4_1);
+                    g.Emit(OpCodes.Ret);
                 }
             }
         }

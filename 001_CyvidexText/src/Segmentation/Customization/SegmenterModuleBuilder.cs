@@ -69,7 +69,7 @@ namespace Cyvidex.Text.Segmentation.Customization
         public void Save(string fileName)
         {
             assembly.DefineVersionInfoResource(@"Cyvidex Text", @"pre-alpha", @"Cyvidex Solutions", @"Copyright Jane Doe 2006-2007", null);
-            assembly.Save(this.moduleFileName);
+            assembly.Save(fileName);
         }
     }
 }
