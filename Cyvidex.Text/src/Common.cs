@@ -33,7 +33,7 @@ namespace Cyvidex.Text
     /// Returns true when the element has an attribute with this name; an element with no attributes
     /// gives false.
     /// </summary>
-    internal static Boolean __hasAttribute(XElement element, XName attributeName)
+    internal static Boolean HasAttribute(XElement element, XName attributeName)
     {
       foreach (var att in element.Attributes())
         if (att.Name == attributeName)
@@ -66,8 +66,7 @@ namespace Cyvidex.Text
       {
         // The whole file is decoded with code page 1250 and upper-cased with the current culture,
         // so listed words compare without case.
-        var t = System.IO.File.ReadAllText(path, Encoding.GetEncoding(1250)).ToUpper();
-        return t;
+        return System.IO.File.ReadAllText(path, Encoding.GetEncoding(1250)).ToUpper();
       }
     }
 

@@ -93,8 +93,7 @@ namespace Cyvidex.Text
       {
         // The left width counts the characters before the match and the right width those after
         // it. For example, text of 50 characters with a match at 20 of length 5 gives 20 and 25.
-        var span = new Span(Unit.Character, matchSegment.Index, (Length - (matchSegment.Index + matchSegment.Length)));
-        return span;
+        return new Span(Unit.Character, matchSegment.Index, (Length - (matchSegment.Index + matchSegment.Length)));
       }
     }
 

@@ -42,8 +42,7 @@ namespace Cyvidex.Text
 
     public int CompareByLength(Concordance x, Concordance y)
     {
-      var lenx = x.GetSegment(Target.Index);
-      return lenx.Length.CompareTo(y.GetSegment(Target.Index).Length);
+      return x.GetSegment(Target.Index).Length.CompareTo(y.GetSegment(Target.Index).Length);
     }
   }
 }

@@ -55,28 +55,28 @@ namespace Cyvidex.Text
         public unsafe void Add(char* pointer, int length)
         {
             this.ResetEnumerator(pointer, length);
-            int a = 0;
+            int chunkTokenCount = 0;
             if (_enumerator is Segmenter) {
                 while (_enumerator.MoveNext()) {
-                    a++;
+                    chunkTokenCount++;
                     _itemBufferCounter.Add(this._segmenter.CurrentString);
-                    if (a == this._sttrBasis) {
-                        _itemCounter.Add((Counter<string>)this._itemBufferCounter);
+                    if (chunkTokenCount == this._sttrBasis) {
+                        _itemCounter.Add(this._itemBufferCounter);
                         this._sttrInfo.Add(this._itemBufferCounter.TypeTokenRatio);
                         this._itemBufferCounter.Reset();
-                        a = 0;
+                        chunkTokenCount = 0;
                     }
                 }
             }
             if (_enumerator is Clusterer) {
                 while (_enumerator.MoveNext()) {
-                    a++;
+                    chunkTokenCount++;
                     _itemBufferCounter.Add(_clusterer.Current);
-                    if (a == _sttrBasis) {
+                    if (chunkTokenCount == _sttrBasis) {
                         _itemCounter.Add(_itemBufferCounter);
                         _sttrInfo.Add(_itemBufferCounter.TypeTokenRatio);
                         _itemBufferCounter.Reset();
-                        a = 0;
+                        chunkTokenCount = 0;
                     }
                 }
             }
@@ -214,29 +214,29 @@ namespace Cyvidex.Text
             // When skipping, tied keys keep the table's entry order.
             if (skipAlphabeticalResort) {
                 valueOrder = _itemCounter.Table.GetValueOrder(comparison);
-                var array2 = new string[this._itemCounter.Table.Count];
+                var order = new string[this._itemCounter.Table.Count];
                 int index = 0;
                 var table = _itemCounter.Table;
                 for (int i = 0; i < valueOrder.Length; i++) {
                     for (int j = 0; j < table.count; j++) {
                         if (table.entries[j].value == valueOrder[i]) {
-                            array2[index++] = table.entries[j].key;
+                            order[index++] = table.entries[j].key;
                         }
                     }
                 }
-                return array2;
+                return order;
             }
             
-            valueOrder = _itemCounter.Table.GetValueOrder((Comparison<int>)comparison);
+            valueOrder = _itemCounter.Table.GetValueOrder(comparison);
             string[] array = new string[_itemCounter.Table.Count];
             int startIndex;
             int length = 0;
-            Hashtable<string, int> table2 = _itemCounter.Table;
+            Hashtable<string, int> itemTable = _itemCounter.Table;
             for (int i = 0; i < valueOrder.Length; i++) {
                 startIndex = length;
-                for (int j = 0; j < table2.count; j++) {
-                    if (table2.entries[j].value == valueOrder[i]) {
-                        array[length++] = table2.entries[j].key;
+                for (int j = 0; j < itemTable.count; j++) {
+                    if (itemTable.entries[j].value == valueOrder[i]) {
+                        array[length++] = itemTable.entries[j].key;
                     }
                 }
                 // Ties are sorted with the default string comparer, which is culture-sensitive;

@@ -20,7 +20,7 @@ namespace Cyvidex.Text
             public static Segment[] Segment(int index, int length, int segmentLength)
             {
                 // The segment count comes from length, so the segments reach index + length.
-                int count = (int)Math.Ceiling((double)length / (double)segmentLength);
+                int count = (int)Math.Ceiling((double)length / segmentLength);
 
                 int endIndex = index + length;
 

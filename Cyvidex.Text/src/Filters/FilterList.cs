@@ -21,11 +21,11 @@ namespace Cyvidex.Text.Filters {
         /// </summary>
         public static IEnumerable<Filter> _findAll(IEnumerable<Filter> collection, System.Predicate<Filter> match)
         {
-            foreach (var f2 in collection)
+            foreach (var filter in collection)
             {
-                if (match(f2))
+                if (match(filter))
                 {
-                    yield return f2;
+                    yield return filter;
                 }
             }
             yield break;

@@ -26,7 +26,7 @@ namespace Cyvidex.Text.Filters {
             var type = layer.Attribute("type").Value;
             if (type == "regex.replace") {
                 RegexReplaceLayer rx;
-                if (Common.__hasAttribute(layer, "regex.options")) {
+                if (Common.HasAttribute(layer, "regex.options")) {
                     rx = new RegexReplaceLayer(layer.Element("pattern").Value, layer.Element("replacement").Value,
                         layer.Attribute("regex.options").Value, null);
                 }

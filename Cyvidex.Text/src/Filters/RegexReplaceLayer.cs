@@ -15,7 +15,7 @@ namespace Cyvidex.Text.Filters {
         /// null.
         /// </summary>
         public RegexReplaceLayer(string pattern, string replacement, string options, List<Layer> layers) {
-            this.regex = new Regex(pattern, Enum<System.Text.RegularExpressions.RegexOptions>.Parse(options));
+            this.regex = new Regex(pattern, Enum<RegexOptions>.Parse(options));
             this.replacement = replacement;
             this.layers = layers;
         }

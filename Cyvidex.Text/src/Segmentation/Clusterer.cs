@@ -38,7 +38,7 @@ namespace Cyvidex.Text.Segmentation
         /// Counts how many words from the last cluster carry over; after the first full cluster it
         /// stays at minClusterSize - 1, so each later MoveNext reads just one new word.
         /// </summary>
-        int _pc;
+        int carriedCount;
 
         /// <summary>
         /// Called per syllable.
@@ -126,10 +126,8 @@ namespace Cyvidex.Text.Segmentation
 
         public bool MoveNext()
         {
-            int cSize = _pc;
-
-            // read cSize syllables and build grapheme.
-            for (int i = 0 + cSize; i < minClusterSize; i++)
+            // read the missing syllables and build grapheme.
+            for (int i = carriedCount; i < minClusterSize; i++)
             {
                 previousSegment = this.segmenter.Current;
 
@@ -152,7 +150,7 @@ namespace Cyvidex.Text.Segmentation
                         trims.Clear();
                         clusterBuilder.Remove(0, clusterBuilder.Length);
 
-                        _pc = 0; // set the pointer to top.
+                        carriedCount = 0; // set the pointer to top.
                         // Set to 0 and then raised to 1 by the loop's i++, so the current word
                         // counts as the first word of the new cluster.
                         i = 0; // start over from the current segment.
@@ -161,8 +159,8 @@ namespace Cyvidex.Text.Segmentation
                 }
 
                 // 0 < x < sSize: "x - 1".
-                if (!restarted && _pc + 1 < minClusterSize)
-                    _pc++;
+                if (!restarted && carriedCount + 1 < minClusterSize)
+                    carriedCount++;
 
                 trims.Enqueue(currentSegment.Length);
                 Append(this.segmenter.CurrentString);
@@ -181,7 +179,7 @@ namespace Cyvidex.Text.Segmentation
         /// </summary>
         void reset()
         {
-            this._pc = 0;
+            this.carriedCount = 0;
 
             cluster = null;
             trims.Clear();

@@ -45,7 +45,7 @@ namespace Cyvidex.Text.Segmentation
             for (int i = previousSegment.Index + previousSegment.Length;
                 i < currentSegment.Index; i++)
             {
-                if (!char.IsWhiteSpace((char)(segmenter.s[i])))
+                if (!char.IsWhiteSpace(segmenter.s[i]))
                     return true;
             }
 

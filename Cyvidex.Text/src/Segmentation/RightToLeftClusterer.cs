@@ -46,7 +46,7 @@ namespace Cyvidex.Text.Segmentation
             for (int i = previousSegment.Index - 1;
                 i > currentSegment.Index + currentSegment.Length - 1; i--)
             {
-                if (!char.IsWhiteSpace((char)(segmenter.s[i])))
+                if (!char.IsWhiteSpace(segmenter.s[i]))
                     return true;
             }
 

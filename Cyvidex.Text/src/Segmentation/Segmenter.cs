@@ -60,10 +60,7 @@ namespace Cyvidex.Text.Segmentation
         {
             get
             {
-                Segment segment =
-                    new Segment((int)(ss - s), (int)(se - ss));
-
-                return segment;
+                return new Segment((int)(ss - s), (int)(se - ss));
             }
         }
 
@@ -209,10 +206,7 @@ namespace Cyvidex.Text.Segmentation
 
             int segmentLength = ((int)(lre.se - pointer)) - segmentIndex;
 
-            Segment segment =
-                new Segment(segmentIndex, segmentLength);
-
-            return segment;
+            return new Segment(segmentIndex, segmentLength);
         }
     }   
 }

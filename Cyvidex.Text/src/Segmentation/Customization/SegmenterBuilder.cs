@@ -23,7 +23,7 @@ namespace Cyvidex.Text.Segmentation.Customization
         private MethodBuilder _isVoid;
         private MethodBuilder _dispose;
         private PropertyBuilder _initialIndex;
-        private MethodBuilder _get_initalIndex;
+        private MethodBuilder _get_initialIndex;
 
         public SegmenterBuilder(ModuleBuilder module)
             : this(module, GetRandomName())
@@ -74,7 +74,7 @@ namespace Cyvidex.Text.Segmentation.Customization
 
             // Gives the body for the abstract InitialIndex getter; the InitialIndex property below
             // only attaches this method as its getter.
-            this._get_initalIndex = _type.DefineMethod(@"get_InitialIndex",
+            this._get_initialIndex = _type.DefineMethod(@"get_InitialIndex",
                 MethodAttributes.Family | MethodAttributes.Final 
                     | MethodAttributes.Virtual | MethodAttributes.HideBySig,
                 Types.Int32, Signatures.Empty);
@@ -82,7 +82,7 @@ namespace Cyvidex.Text.Segmentation.Customization
             this._initialIndex = _type.DefineProperty(@"InitialIndex",
                 PropertyAttributes.HasDefault, Types.Int32, Signatures.Empty);
 
-            this._initialIndex.SetGetMethod(_get_initalIndex);
+            this._initialIndex.SetGetMethod(_get_initialIndex);
         }
 
         /// <summary>
@@ -162,7 +162,7 @@ namespace Cyvidex.Text.Segmentation.Customization
 
         public MethodBuilder InitialIndexGetMethod
         {
-            get { return _get_initalIndex; }
+            get { return _get_initialIndex; }
         }
     }
 }
