@@ -52,7 +52,7 @@ public class ConcordancerTests : IDisposable
     {
         return Field<DataGridView>(form, "concordanceGrid").Rows.Cast<DataGridViewRow>()
             .Select(r => (DataGridViewConcordanceCell)r.Cells[0])
-            .Select(c => c.L_TEXT + "[" + c.M_TEXT + "]" + c.R_TEXT).ToArray();
+            .Select(c => c.LeftText + "[" + c.MatchText + "]" + c.RightText).ToArray();
     }
 
     [Fact]

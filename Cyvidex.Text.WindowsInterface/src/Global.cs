@@ -41,17 +41,17 @@ namespace Cyvidex.Text
             if (!Runtime.Mono)
             {
                 // The constructor argument is true only when the OS major version is below 6.
-                var _dialog = new Vista_Api.OpenFileDialog(System.Environment.OSVersion.Version.Major < 6);
-                _dialog.Multiselect = true;
-                if (_dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
-                    return _dialog.FileNames;
+                var dialog = new Vista_Api.OpenFileDialog(System.Environment.OSVersion.Version.Major < 6);
+                dialog.Multiselect = true;
+                if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                    return dialog.FileNames;
             }
             else
             {
-                var _dialog = new System.Windows.Forms.OpenFileDialog();
-                _dialog.Multiselect = true;
-                if (_dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
-                    return _dialog.FileNames;
+                var dialog = new System.Windows.Forms.OpenFileDialog();
+                dialog.Multiselect = true;
+                if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                    return dialog.FileNames;
             }
             // Returned when the dialog is not confirmed, so callers must handle null, not an empty
             // array.

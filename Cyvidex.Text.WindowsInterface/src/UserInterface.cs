@@ -43,7 +43,7 @@ namespace Cyvidex.Text
             private Release(XElement release)
             {
                 name = getReleaseName(release);
-                version = getReleaseVersionInt(name);
+                version = getReleaseVersion(name);
                 notesLink = getReleaseNotesLink(release);
             }
 
@@ -105,7 +105,7 @@ namespace Cyvidex.Text
                     return name;
             }
 
-            static Version getReleaseVersionInt(string text)
+            static Version getReleaseVersion(string text)
             {
                 // Takes the first run of digits and dots: "Cyvidex Text 2.1.3" gives "2.1.3".
                 Regex r = new Regex(@"[\d\.]+");

@@ -7,21 +7,21 @@ namespace Cyvidex.Text.WindowsInterface
 {
     public class DataGridViewConcordanceCell : DataGridViewCell
     {
-        internal string L_TEXT, M_TEXT, R_TEXT;
-        internal SizeF MAX_L_SIZE;
-        PointF C_LOC = PointF.Empty;
-        static readonly Font MONOSPACE = new Font(FontFamily.GenericMonospace, 10);
+        internal string LeftText, MatchText, RightText;
+        internal SizeF MaxLeftSize;
+        PointF location = PointF.Empty;
+        static readonly Font Monospace = new Font(FontFamily.GenericMonospace, 10);
 
         public DataGridViewConcordanceCell(string left, string middle, string right)
         {
-            L_TEXT = SLREPLACE(left);
-            M_TEXT = SLREPLACE(middle);
-            R_TEXT = SLREPLACE(right);
+            LeftText = ToSingleLine(left);
+            MatchText = ToSingleLine(middle);
+            RightText = ToSingleLine(right);
             // Every cell shares one 10-point generic monospace font, so a string's width depends
             // only on its character count.
-            this.Style.Font = MONOSPACE;
+            this.Style.Font = Monospace;
         }
-        string SLREPLACE(string text)
+        string ToSingleLine(string text)
         {
             StringModify.Replace(text, '\n', ' ');
             StringModify.Replace(text, '\r', '/');
@@ -36,12 +36,12 @@ namespace Cyvidex.Text.WindowsInterface
         }
         string _value { get { return (string)Value; } }
 
-        void MN_HOR(SizeF size)
+        void MoveRight(SizeF size)
         {
-            C_LOC.X += size.Width - 5;
+            location.X += size.Width - 5;
         }
         /// <summary>
-        /// Draws the left context right-aligned at MAX_L_SIZE, then the match, then the right
+        /// Draws the left context right-aligned at MaxLeftSize, then the match, then the right
         /// context, each moved along by the width of the one before.
         /// </summary>
         protected override void Paint(Graphics graphics, Rectangle clipBounds, Rectangle cellBounds, int rowIndex,
@@ -55,15 +55,15 @@ namespace Cyvidex.Text.WindowsInterface
 
             Font font = Style.Font;
             Color fore = selected ? cellStyle.SelectionForeColor : cellStyle.ForeColor;
-            SizeF left = FixedMeasureString(graphics, L_TEXT, font);
-            C_LOC = new PointF(cellBounds.X + MAX_L_SIZE.Width - left.Width, cellBounds.Y + 2);
+            SizeF left = FixedMeasureString(graphics, LeftText, font);
+            location = new PointF(cellBounds.X + MaxLeftSize.Width - left.Width, cellBounds.Y + 2);
             using (Brush brush = new SolidBrush(fore))
             {
-                graphics.DrawString(L_TEXT, font, brush, C_LOC);
-                MN_HOR(left);
-                graphics.DrawString(M_TEXT, font, selected ? brush : Brushes.Blue, C_LOC);
-                MN_HOR(FixedMeasureString(graphics, M_TEXT, font));
-                graphics.DrawString(R_TEXT, font, brush, C_LOC);
+                graphics.DrawString(LeftText, font, brush, location);
+                MoveRight(left);
+                graphics.DrawString(MatchText, font, selected ? brush : Brushes.Blue, location);
+                MoveRight(FixedMeasureString(graphics, MatchText, font));
+                graphics.DrawString(RightText, font, brush, location);
             }
         }
         #region GRAPHICS CLASS METHODS...

@@ -44,7 +44,7 @@ namespace Cyvidex.Text.WindowsInterface
 
         private System.ComponentModel.IContainer components;
 
-        private bool av;
+        private bool advancedView;
 
         internal event DeletedEventHandler DocumentsDeleted;
 
@@ -183,7 +183,7 @@ namespace Cyvidex.Text.WindowsInterface
         /// </summary>
         private void ResizeColumns()
         {
-            if (av)
+            if (advancedView)
             {
                 int width = grid.Width / 10;
                 grid.Columns[0].Width = width * 4;
@@ -198,7 +198,7 @@ namespace Cyvidex.Text.WindowsInterface
 
         private void EnableAdvancedView()
         {
-            av = true;
+            advancedView = true;
             grid.Columns[1].Visible = true;
             grid.Columns[2].Visible = true;
             ResizeColumns();
@@ -206,7 +206,7 @@ namespace Cyvidex.Text.WindowsInterface
 
         private void DisableAdvancedView()
         {
-            av = false;
+            advancedView = false;
             grid.Columns[1].Visible = false;
             grid.Columns[2].Visible = false;
             ResizeColumns();
@@ -218,7 +218,7 @@ namespace Cyvidex.Text.WindowsInterface
         /// </summary>
         internal bool AdvancedView
         {
-            get { return av; }
+            get { return advancedView; }
             set
             {
                 if (value)

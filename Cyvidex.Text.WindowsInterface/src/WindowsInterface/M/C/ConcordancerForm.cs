@@ -112,7 +112,7 @@ namespace Cyvidex.Text.WindowsInterface.M.C
                     Segment match = concordance.MatchSegment;
                     var cell = new DataGridViewConcordanceCell(concordance.Text.Substring(0, match.Index),
                         match.ToString(concordance.Text), concordance.Text.Substring(match.Index + match.Length));
-                    SizeF size = DataGridViewConcordanceCell.FixedMeasureString(graphics, cell.L_TEXT, cell.Style.Font);
+                    SizeF size = DataGridViewConcordanceCell.FixedMeasureString(graphics, cell.LeftText, cell.Style.Font);
                     if (size.Width > widest.Width)
                         widest = size;
                     cells.Add(cell);
@@ -120,7 +120,7 @@ namespace Cyvidex.Text.WindowsInterface.M.C
             }
             foreach (DataGridViewConcordanceCell cell in cells)
             {
-                cell.MAX_L_SIZE = widest;
+                cell.MaxLeftSize = widest;
                 var row = new DataGridViewRow();
                 row.Cells.Add(cell);
                 rows.Add(row);
