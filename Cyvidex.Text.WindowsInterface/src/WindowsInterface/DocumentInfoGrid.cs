@@ -10,7 +10,7 @@ using System.Globalization;
 
 namespace Cyvidex.Text.WindowsInterface
 {
-    using List = HashSet<DocumentInfo>;
+    using DocumentSet = HashSet<DocumentInfo>;
 
     /// <summary>
     /// Grid of documents. Row 0 is the header and document rows start at 1. Encoding and culture
@@ -18,7 +18,7 @@ namespace Cyvidex.Text.WindowsInterface
     /// </summary>
     public class DocumentInfoGrid : UserControl
     {
-        internal delegate void DeletedEventHandler(List set);
+        internal delegate void DeletedEventHandler(DocumentSet set);
 
         // Displays text between <> e.g. "Culture <Code>"
         internal static string prefix = " ‹";
@@ -115,7 +115,7 @@ namespace Cyvidex.Text.WindowsInterface
             this.Controls.Add(grid);
         }
 
-        private void InvokeDocumentsDeleted(List set)
+        private void InvokeDocumentsDeleted(DocumentSet set)
         {
             if (DocumentsDeleted != null)
             {
@@ -134,7 +134,7 @@ namespace Cyvidex.Text.WindowsInterface
             if (e.KeyCode == Keys.Delete)
             {
                 // Documents equal by DocumentInfo equality collapse to one entry.
-                var deletedDocuments = new List();
+                var deletedDocuments = new DocumentSet();
                 var selection = grid.Selection;
                 var region = selection.GetSelectionRegion();
                 int[] selectionIndices = region.GetRowsIndex();

@@ -98,13 +98,13 @@ namespace Cyvidex.Text.WindowsInterface
                     // TypeCount entries, or this index fails.
                     return order[row];
                 case 1:
-                    return frm(itemCounter.Table[order[row]]);
+                    return FormatNumber(itemCounter.Table[order[row]]);
                 case 2:
                     // Share of all tokens: a count of 250 out of 10,000 tokens gives 0.025, shown
                     // by "{0:P}" as 2.50 %.
                     return String.Format("{0:P}", (Double)itemCounter.Table[order[row]] / grid.frequencyList.TokenCount);
                 case 3:
-                    return frm(GetListCountOf(order[row]));
+                    return FormatNumber(GetListCountOf(order[row]));
                 case 4:
                     // listcount is a Double, so the int count is divided in floating point; 3
                     // texts out of 12 gives 0.25, shown as 25.00 %.
@@ -127,9 +127,9 @@ namespace Cyvidex.Text.WindowsInterface
             }
         }
 
-        public String frm(int obj)
+        public String FormatNumber(int value)
         {
-            return String.Format("{0:n0}", obj);
+            return String.Format("{0:n0}", value);
         }
 
         /// <summary>Counts how many texts contain a given item. </summary>

@@ -62,11 +62,11 @@ namespace Cyvidex.Text.WindowsInterface
         public override SourceGrid.Cells.ICellVirtual GetCell(int p_iRow, int p_iCol)
         {
             // Row 0 takes precedence, so the top-left corner gets the column header cell.
-            if ((p_iRow == 0))
+            if (p_iRow == 0)
             {
                 return columnHeader;
             }
-            if ((p_iCol == 0))
+            if (p_iCol == 0)
             {
                 return rowHeader;
             }
@@ -147,14 +147,14 @@ namespace Cyvidex.Text.WindowsInterface
                                 case CounterFocus.Tokens: return "total character length for all tokens";
                                 case CounterFocus.Types: return "total character length for all types";
                             }
-                            break; ;
+                            break;
                         default:
                             switch (grid.target)
                             {
                                 case CounterFocus.Running: return null;
                                 case CounterFocus.Tokens: return "" + (row-17) + "-character long tokens";
                                 case CounterFocus.Types: return "" + (row - 17) + "-character long types";
-                            };
+                            }
                             
                         break;
                     }
@@ -211,19 +211,19 @@ namespace Cyvidex.Text.WindowsInterface
                     case 0: return cache[col].Name;
                     // Source size is not computed and always shows this fixed text.
                     case 1: return "pre-alpha";
-                    case 2: return frm(cache[col].Statistics.TokenCount);
+                    case 2: return FormatNumber(cache[col].Statistics.TokenCount);
                     // Rows 2 and 3 both show TokenCount.
-                    case 3: return frm(cache[col].Statistics.TokenCount);
-                    case 4: return frm(cache[col].Statistics.TypeCount);
+                    case 3: return FormatNumber(cache[col].Statistics.TokenCount);
+                    case 4: return FormatNumber(cache[col].Statistics.TypeCount);
                     case 5: return cache[col].TTP;
                     case 6: return cache[col].STTP;
-                    case 8: return frm(cache[col].Statistics.StandardizationBasis);
-                    case 11: return frm(cache[col].Statistics.SentenceCount);
+                    case 8: return FormatNumber(cache[col].Statistics.StandardizationBasis);
+                    case 11: return FormatNumber(cache[col].Statistics.SentenceCount);
                     case 16:
                         switch (grid.target)
                         {
                             case CounterFocus.Running: return null;
-                            default: return frm(cache[col].itemLengthCounts.TotalLength);
+                            default: return FormatNumber(cache[col].itemLengthCounts.TotalLength);
                         }
                     default:
                         // Row 17 maps to itemLengthCounts[1], so the labels (row - 17 on grid
@@ -233,7 +233,7 @@ namespace Cyvidex.Text.WindowsInterface
                             switch (grid.target)
                             {
                                 case CounterFocus.Running: return null;
-                                default: return frm(cache[col].itemLengthCounts[row - 16]);
+                                default: return FormatNumber(cache[col].itemLengthCounts[row - 16]);
                             }
                         }
                         break;
@@ -244,9 +244,9 @@ namespace Cyvidex.Text.WindowsInterface
             /// Group-separated, no decimals: 12345 becomes "12,345" under a culture that uses
             /// commas.
             /// </summary>
-            public string frm(int obj)
+            public string FormatNumber(int value)
             {
-                return string.Format("{0:n0}", obj);
+                return string.Format("{0:n0}", value);
             }
             public void SetValue(SourceGrid.CellContext cellContext, object p_Value)
             {
